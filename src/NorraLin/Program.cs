@@ -40,12 +40,12 @@ namespace NorraLin
                     Console.WriteLine(string.Join("\t", row.ItemArray));
                 return 0;
             }
-            m_code = args[0];
-            if (!master.Rows.Cast<DataRow>().Any(row => row["matr_code"].ToString() == m_code))
+            if (!master.Rows.Cast<DataRow>().Any(row => row["matr_code"].ToString() == args[0]))
             {
-                Console.WriteLine("Material code " + m_code + " is not in the master data of line " + settings.Line + ".");
+                Console.WriteLine("Material code " + args[0] + " is not in the master data of line " + settings.Line + ".");
                 return 1;
             }
+            m_code = args[0];
             var listener = new TcpListener(IPAddress.Any, settings.Port);
             listener.Start();
             Console.WriteLine("Checking " + m_code + ", listening on port " + settings.Port + ".");
