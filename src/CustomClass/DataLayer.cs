@@ -76,8 +76,7 @@ namespace CustomClass
                 cmd.CommandText = query;
                 if (parameters != null)
                     cmd.Parameters.AddRange(parameters);
-                int nRows = 0;
-                int.TryParse(cmd.ExecuteNonQuery().ToString(), out nRows);
+                int nRows = cmd.ExecuteNonQuery();
                 if (!isOpenedCnn)
                     m_cnn.Close();
 
