@@ -172,8 +172,8 @@ namespace CustomClass
         {
             // Any line value other than exactly "Main", including null, reads the sub master table
             // with its own column set.
-            var sqlWhere = line == "Main" ? "SELECT mas.model_code, mas.matr_code, mas.motor_part, mas.pba_main, mas.damper, mas.matr_spec FROM master_data mas WHERE 1=1 ORDER BY mas.matr_code" : "SELECT mas.model_code, mas.matr_code, mas.motor_raw, mas.matr_spec FROM master_data_sub mas WHERE 1=1 ORDER BY mas.matr_code";
-            return QueryData(sqlWhere);
+            var sql = line == "Main" ? "SELECT mas.model_code, mas.matr_code, mas.motor_part, mas.pba_main, mas.damper, mas.matr_spec FROM master_data mas WHERE 1=1 ORDER BY mas.matr_code" : "SELECT mas.model_code, mas.matr_code, mas.motor_raw, mas.matr_spec FROM master_data_sub mas WHERE 1=1 ORDER BY mas.matr_code";
+            return QueryData(sql);
         }
         #endregion
     }
