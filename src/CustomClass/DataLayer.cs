@@ -41,11 +41,11 @@ namespace CustomClass
                 string err_content = "Message: " + mySqlEx.Message + "\nSource: " + mySqlEx.Source + "\nNumber: " + mySqlEx.Number;
 
                 isConnected = false;
-                switch (mySqlEx.Number)
+                switch ((MySqlErrorCode)mySqlEx.Number)
                 {
-                    case 1042:
+                    case MySqlErrorCode.UnableToConnectToHost:
                         break;
-                    case 0:
+                    case MySqlErrorCode.None:
                         break;
                 }
 
